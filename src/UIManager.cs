@@ -19,6 +19,7 @@ public class UIManager : MonoBehaviour
             // The text is rewritten every frame, so it follows pickups without events. crystalText
             // must be assigned.
             crystalText.text = string.Format("Crystals: {0}", playerStats.CrystalsCollected);
+            hpText.text = string.Format("HP: {0}/{1}", playerStats.CurrentHp, playerStats.MaxHp);
         }
     }
 }
