@@ -1,3 +1,4 @@
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -27,6 +28,31 @@ public static class Level
         Engine.Frame();
         Engine.Frame();
     }
+
+    // The player's input, as the host feeds it: frames with no input, an axis held, a button pressed.
+    public static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            Engine.Frame();
+        }
+    }
+
+    public static void Hold(string axis, float value, int frames)
+    {
+        Input.SetAxis(axis, value);
+        Frames(frames);
+        Input.SetAxis(axis, 0);
+    }
+
+    public static void Press(string button)
+    {
+        Input.PressButton(button);
+        Engine.Frame();
+    }
+
+    // How many of these hearts show on screen.
+    public static int Shown(GameObject[] hearts) => hearts.Count(h => h.activeSelf);
 
     public static void Build()
     {

@@ -1,6 +1,6 @@
 // The host's part of the game: opens the level and runs frames on the commands typed, one a line.
-using System.Linq;
 using UnityEngine;
+using static Level;
 using UnityEngine.SceneManagement;
 
 const string usage = "commands: right N, left N, up N, down N, wait N (frames of 0.02 s), jump, attack, menu, restart, gizmos";
@@ -17,7 +17,7 @@ while ((line = System.Console.ReadLine()) != null)
         case "left N": Hold("Horizontal", -1, frames); break;
         case "up N": Hold("Vertical", 1, frames); break;
         case "down N": Hold("Vertical", -1, frames); break;
-        case "wait N": Hold("Vertical", 0, frames); break;
+        case "wait N": Frames(frames); break;
         case "jump": Press("Jump"); break;
         case "attack": Press("Fire1"); break;
         case "menu": Click(() => Level.Victory.GoToMainMenu()); break;
@@ -29,22 +29,6 @@ while ((line = System.Console.ReadLine()) != null)
         default: System.Console.WriteLine(usage); continue;
     }
     System.Console.WriteLine(Screen());
-}
-
-static void Hold(string axis, float value, int frames)
-{
-    Input.SetAxis(axis, value);
-    for (int i = 0; i < frames; i++)
-    {
-        Engine.Frame();
-    }
-    Input.SetAxis(axis, 0);
-}
-
-static void Press(string button)
-{
-    Input.PressButton(button);
-    Engine.Frame();
 }
 
 // A button of the victory panel takes clicks only while the panel shows. A scene it loads starts
@@ -71,5 +55,3 @@ static string Screen()
         + $" | health hearts {Shown(Level.HealthHearts)} | coins {Level.CoinText.text} | {Level.HpText.text} | {Level.CrystalText.text}"
         + $" | victory {(Level.VictoryPanel.activeSelf ? "shown" : "hidden")} | game over {(Level.GameOverPanel.activeSelf ? "shown" : "hidden")} | scene {scene}";
 }
-
-static int Shown(GameObject[] hearts) => hearts.Count(h => h.activeSelf);

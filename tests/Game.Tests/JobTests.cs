@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Level;
 
 // The engine stand-in is one static world, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -24,34 +25,11 @@ public class JobTests
         Level.Open();
     }
 
-    static void Frames(int count)
-    {
-        for (int i = 0; i < count; i++)
-        {
-            Engine.Frame();
-        }
-    }
-
-    static void Hold(string axis, float value, int frames)
-    {
-        Input.SetAxis(axis, value);
-        Frames(frames);
-        Input.SetAxis(axis, 0);
-    }
-
-    static void Press(string button)
-    {
-        Input.PressButton(button);
-        Engine.Frame();
-    }
-
     static T Player<T>() => Level.Player.GetComponent<T>();
 
     static Vector3 At => Level.Player.transform.position;
 
     static void Put(float x, float y = 0.5f) => Level.Player.transform.position = new Vector2(x, y);
-
-    static int Shown(GameObject[] hearts) => hearts.Count(h => h.activeSelf);
 
     int Count(string line) => output.ToString().Split('\n').Count(l => l.TrimEnd() == line);
 
